@@ -83,7 +83,7 @@ public class Player_Move_Script : MonoBehaviour {
 			Fontwheel.motor=motor;
 
 		}
-		if((Input.GetKeyUp(KeyCode.K))||(Input.GetKeyUp(KeyCode.M))||((!Bikes.GetComponent<Player_Control_Script>().Up_Speed)&&(!Bikes.GetComponent<Player_Control_Script>().Stop_Speed))){
+		if((Input.GetKeyUp(KeyCode.K))||(Input.GetKeyUp(KeyCode.M))||((!Input.GetKey(KeyCode.K))&&(!Input.GetKey(KeyCode.M))&&(!Bikes.GetComponent<Player_Control_Script>().Up_Speed)&&(!Bikes.GetComponent<Player_Control_Script>().Stop_Speed))){
 			CheckRun=false;
 		}
 		// With no throttle held, the motors are off and Speed follows the wheel. A velocity.x of 2
@@ -125,7 +125,7 @@ public class Player_Move_Script : MonoBehaviour {
 			Backwheel.useMotor=false;
 			Fontwheel.useMotor=false;
 		}
-		if((Input.GetKeyUp(KeyCode.J))||(Input.GetKeyUp(KeyCode.L))||((!Bikes.GetComponent<Player_Control_Script>().Up)&&(!Bikes.GetComponent<Player_Control_Script>().Down))){
+		if((Input.GetKeyUp(KeyCode.J))||(Input.GetKeyUp(KeyCode.L))||((!Input.GetKey(KeyCode.J))&&(!Input.GetKey(KeyCode.L))&&(!Bikes.GetComponent<Player_Control_Script>().Up)&&(!Bikes.GetComponent<Player_Control_Script>().Down))){
 			if(Body_Rider){
 				JointAngleLimits2D limit=Body_Rider.limits;
 				limit.max=0;
