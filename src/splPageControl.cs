@@ -34,7 +34,7 @@ public class splPageControl : MonoBehaviour
     public InterstitialAdControl interAdControl;
     public GameObject popupNetwork;
     public Button btnStartGame;
-    private string api_moregame = "http://moregame.example/index.php?index=info";
+    public string api_moregame = "http://moregame.example/index.php?index=info";
 
     private void Awake()
     {
@@ -88,6 +88,7 @@ public class splPageControl : MonoBehaviour
                     moreObj.package_name = item["package_name"].Value;
                     moreObj.type = item["type"].Value;
                     moreObj.value = item["value"].Value;
+                    moreObj.url = item["url"].Value;
                     ConstantSdk.listMoreApp.Add(moreObj);
                     Debug.Log(moreObj.title + "---------" + moreObj.icon + "---- " + moreObj.package_name);
                 }
