@@ -193,8 +193,7 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(float x, float y, float width, float height) { }
     }
 
     public static class Time
@@ -266,8 +265,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture.name, texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { name = texture.name };
     }
 
     public class Material
@@ -392,7 +390,6 @@ namespace UnityEngine
     public class WWW
     {
         public readonly Texture2D texture;
-        public readonly string error;
-        public WWW(string url) { texture = new Texture2D(url, Networking.UnityWebRequest.Fetch(url, out error)); }
+        public WWW(string url) { texture = new Texture2D(url, Networking.UnityWebRequest.Fetch(url, out _)); }
     }
 }
