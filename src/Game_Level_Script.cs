@@ -29,6 +29,7 @@ public class Game_Level_Script : MonoBehaviour
     }
     public void Restart()
     {
+        Time.timeScale = 1;
         SceneManager.LoadScene("Level" + My_Level);
 
     }

@@ -67,7 +67,7 @@ public class splPageControl : MonoBehaviour
         UnityWebRequest www = UnityWebRequest.Get(api_moregame);
         yield return www.Send();
 
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             string response = (www.downloadHandler.text);
             ConstantSdk.listMoreApp = new List<MoreAppObject>();
@@ -98,6 +98,7 @@ public class splPageControl : MonoBehaviour
         {
             Debug.Log(www.error);
         }
+        www.Dispose();
     }
 
     IEnumerator RunonNetWorkError1()

@@ -358,7 +358,7 @@ namespace UnityEngine.Networking
     }
 
     // A real HTTP GET, done before Send returns.
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly string url;
@@ -382,14 +382,18 @@ namespace UnityEngine.Networking
             isDone = true;
             return new AsyncOperation();
         }
+
+        // Nothing native to release here.
+        public void Dispose() { }
     }
 }
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         public readonly Texture2D texture;
         public WWW(string url) { texture = new Texture2D(url, Networking.UnityWebRequest.Fetch(url, out _)); }
+        public void Dispose() { }
     }
 }

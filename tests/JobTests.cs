@@ -15,6 +15,7 @@ public class JobTests
         SDKControl.calls.Clear();
         RewaredAdControl.info = "";
         Application.opened.Clear();
+        ConstantSdk.listMoreApp = null;
     }
 
     static string NoServer => "http://127.0.0.1:" + MoreGameServer.FreePort() + "/";
@@ -69,7 +70,7 @@ public class JobTests
     public void More_games_without_a_server_open_the_store_page_of_the_packages()
     {
         Menu();
-        Assert.Empty(ConstantSdk.listMoreApp);
+        Assert.Null(ConstantSdk.listMoreApp);
         Host.Do("click btn_mg2");
         Assert.Equal("https://play.google.com/store/apps/details?id=com.example.moto2", Application.opened.Single());
     }
@@ -138,7 +139,8 @@ public class JobTests
         Assert.Contains("timeScale=1 shown=[] ", Host.Do("click Game_Level_Script.Resume"));
         Assert.Equal(-20, Bike.Backwheel.motor.motorSpeed);
         Assert.Contains("Sound_bt:sound_off] muted=True", Host.Do("click Game_Level_Script.Sound"));
-        Assert.Contains("scene=Level1 ", Host.Do("click Game_Level_Script.Restart"));
+        Host.Do("click Game_Level_Script.Pause");
+        Assert.Contains("scene=Level1 timeScale=1 ", Host.Do("click Game_Level_Script.Restart"));
         Host.Do("click Game_Level_Script.Pause");
         Assert.StartsWith("scene=MenuLevel timeScale=1 ", Host.Do("click Game_Level_Script.Home"));
     }
