@@ -11,20 +11,20 @@ public class Game_Level_Script : MonoBehaviour
     public GameObject Pause_pn;
     public Sprite []Sound_status;
     public Button Sound_bt;
-    AudioSource Ad_Source;
+    AudioSource Audio_Source;
     // Start is called before the first frame update
     void Start()
     {
-        Ad_Source = GetComponent<AudioSource>();
+        Audio_Source = GetComponent<AudioSource>();
         if (PlayerPrefs.GetInt(Key_Sound) > 0)
         {
             Sound_bt.image.sprite = Sound_status[0];
-            Ad_Source.mute=true;
+            Audio_Source.mute=true;
         }
         else
         {
             Sound_bt.image.sprite = Sound_status[1];
-            Ad_Source.mute = false;
+            Audio_Source.mute = false;
         }
     }
     public void Restart()
@@ -52,14 +52,14 @@ public class Game_Level_Script : MonoBehaviour
         {
             PlayerPrefs.SetInt(Key_Sound, 0);
             Sound_bt.image.sprite = Sound_status[1];
-            Ad_Source.mute = false;
+            Audio_Source.mute = false;
 
         }
         else
         {
             Sound_bt.image.sprite = Sound_status[0];
             PlayerPrefs.SetInt(Key_Sound, 1);
-            Ad_Source.mute = true;
+            Audio_Source.mute = true;
         }
     }
 

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 public class Game_Menu_Script : MonoBehaviour {
 	public Sprite[] Sound_status;
 	public Button Sound_bt;
-	AudioSource Ad_Source;
+	AudioSource Audio_Source;
 
 	public static string Key_Star="Key_Star";
 	public Sprite[] Star;
@@ -13,15 +13,15 @@ public class Game_Menu_Script : MonoBehaviour {
 	public GameObject Rate_im;
 	// Use this for initialization
 	void Start () {
-		Ad_Source=GetComponent<AudioSource>();
+		Audio_Source=GetComponent<AudioSource>();
 		// A stored sound value above zero means muted, so an unset key leaves sound on.
 		// Sound_status[0] is the muted icon.
 		if(PlayerPrefs.GetInt(Game_Level_Script.Key_Sound)>0){
 			Sound_bt.image.sprite=Sound_status[0];
-			Ad_Source.mute=true;
+			Audio_Source.mute=true;
 		}else{
 			Sound_bt.image.sprite=Sound_status[1];
-			Ad_Source.mute=false;
+			Audio_Source.mute=false;
 		}
 		for(int i=0;i<_Star.Length;i++){
 			// Star i is filled when i is below the stored rating; a rating of 3 fills stars 0 to
@@ -38,11 +38,11 @@ public class Game_Menu_Script : MonoBehaviour {
 		if(PlayerPrefs.GetInt(Game_Level_Script.Key_Sound)>0){
 			PlayerPrefs.SetInt(Game_Level_Script.Key_Sound,0);
 			Sound_bt.image.sprite=Sound_status[1];
-			Ad_Source.mute=false;
+			Audio_Source.mute=false;
 		}else{
 			Sound_bt.image.sprite=Sound_status[0];
 			PlayerPrefs.SetInt(Game_Level_Script.Key_Sound,1);
-			Ad_Source.mute=true;
+			Audio_Source.mute=true;
 		}
 	}
 

@@ -5,14 +5,14 @@ using UnityEngine.SceneManagement;
 public class Load_Level_Script : MonoBehaviour {
 	public GameObject[] Level_Txt;
 	public GameObject[] Lock_Level;
-	AudioSource Ad_Source;
+	AudioSource Audio_Source;
 	// Use this for initialization
 	void Start () {
-		Ad_Source=GetComponent<AudioSource>();
+		Audio_Source=GetComponent<AudioSource>();
 		if(PlayerPrefs.GetInt(Game_Level_Script.Key_Sound)>0){
-			Ad_Source.mute=true;
+			Audio_Source.mute=true;
 		}else{
-			Ad_Source.mute=false;
+			Audio_Source.mute=false;
 		}
 
 		// Index 0 is skipped, so this loop never changes entry 0. Entries up to the stored

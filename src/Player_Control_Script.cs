@@ -4,10 +4,10 @@ public class Player_Control_Script : MonoBehaviour {
 	public int Index;
 	public GameObject[] Bike;
 	public bool Up,Down,Up_Speed,Stop_Speed;
-	AudioSource Ad_Source;
+	AudioSource Audio_Source;
 	// Use this for initialization
 	void Awake () {
-		Ad_Source=GetComponent<AudioSource>();
+		Audio_Source=GetComponent<AudioSource>();
 		for(int i=0;i<Bike.Length;i++){
 			if(i==Index){
 				Bike[i].SetActive(true);

@@ -27,15 +27,15 @@ public class Player_Move_Script : MonoBehaviour {
 	bool CheckRun=true;
 
 	public AudioClip Sound_Play,Sound_Destroy;
-	AudioSource Ad_Source;
+	AudioSource Audio_Source;
 
 	public SDK.Api.InterstitialAdControl interAdControl;
 	// Use this for initialization
 	void Start () {
 		My_body=GetComponent<Rigidbody2D>();
-		Ad_Source=GetComponent<AudioSource>();
-		Ad_Source.clip=Sound_Play;
-		Ad_Source.Play();
+		Audio_Source=GetComponent<AudioSource>();
+		Audio_Source.clip=Sound_Play;
+		Audio_Source.Play();
 
 		interAdControl = new SDK.Api.InterstitialAdControl();
 		interAdControl.setAdListener();
@@ -49,9 +49,9 @@ public class Player_Move_Script : MonoBehaviour {
 			// This guard makes the lose sound, panel and ad fire only once.
 			if(!Win&&!Lose){
 				Lose=true;
-				Ad_Source.loop=false;
-				Ad_Source.clip=Sound_Destroy;
-				Ad_Source.Play();
+				Audio_Source.loop=false;
+				Audio_Source.clip=Sound_Destroy;
+				Audio_Source.Play();
 				StartCoroutine(Wait(Lose_pn));
 				interAdControl.loadAndShowAds("game_over");
 			}
