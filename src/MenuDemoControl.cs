@@ -114,10 +114,10 @@ public class MenuDemoControl : MonoBehaviour
         yield return www;
         if(img != null)
         {
-            img.GetComponent<Image>().sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
+            img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.zero);
             if(img1 != null)
             {
-                img1.GetComponent<Image>().sprite = img.GetComponent<Image>().sprite;
+                img1.sprite = img.sprite;
             }
            
         }
@@ -135,8 +135,7 @@ public class MenuDemoControl : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            bool isExitLoad = ConstantSdk.sdkControl.isExitAdsLoad();
-            if(isExitLoad == true)
+            if(ConstantSdk.sdkControl.isExitAdsLoad())
             {
                 ConstantSdk.sdkControl.showExitAds();
             }

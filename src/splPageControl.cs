@@ -52,7 +52,7 @@ public class splPageControl : MonoBehaviour
             interAdControl.AdLoaded += onAdLoaded;
             interAdControl.AdError += onAdError;
         }
-        catch (Exception ex)
+        catch (Exception)
         {
             SceneManager.LoadScene(1);
         }
@@ -69,13 +69,12 @@ public class splPageControl : MonoBehaviour
 
         if (www.isDone && string.IsNullOrEmpty(www.error))
         {
-            string response = (www.downloadHandler.text);
+            string response = www.downloadHandler.text;
             ConstantSdk.listMoreApp = new List<MoreAppObject>();
             if (response != null)
             {
                 JSONNode res = JSON.Parse(response);
                 string country = res["country"].Value;
-                string curr_time = res["curr_time"].Value;
                 JSONArray listMoreApp = res["more_game"].AsArray;
 
                 Debug.Log(country);

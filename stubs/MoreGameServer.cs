@@ -50,7 +50,6 @@ public class MoreGameServer : IDisposable
     string List()
     {
         var list = JsonNode.Parse(File.ReadAllText(Data("moregames.json")));
-        list["curr_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         foreach (var game in list["more_game"].AsArray())
             game["icon"] = url + game["icon"];
         return list.ToJsonString();
