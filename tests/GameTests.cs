@@ -1,14 +1,14 @@
-// One test a job of shared/JOBS.md, through the scenes that example/ builds and its frame loop,
-// then the rules those jobs rest on.
+// One test for each thing the game does, through the scenes that example/ builds and its frame
+// loop, then the rules those rest on.
 using System.Linq;
 using SDK.Api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class GameTests
 {
-    public JobTests()
+    public GameTests()
     {
         PlayerPrefs.DeleteAll();
         SDKControl.fill = SDKControl.neverFinish = false;
